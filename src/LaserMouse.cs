@@ -1,0 +1,45 @@
+using UnityEngine;
+using FMODUnity;
+
+/// <summary>
+/// Clicking the pointer swaps the cursor and lets cats be picked up. RevertCusor restores the
+/// normal cursor.
+/// </summary>
+public class LaserMouse : MonoBehaviour
+{
+    public Vector2 hotspot = Vector2.zero;
+    public Texture2D cursorTexture;
+    public Texture2D OGCursor;
+    public CursorMode cursorMode = CursorMode.Auto;
+
+    [EventRef] public string audio_sound_on = "";
+    [EventRef] public string audio_sound_off = "";
+    /// <summary>
+    /// Guards the off sound, because RevertCusor is called every frame once the cats are gone.
+    /// </summary>
+    private bool has = false;
+
+    private void Start()
+    {
+        Cursor.SetCursor(OGCursor, hotspot, cursorMode);
+    }
+
+    private void OnMouseDown()
+    {
+        Cursor.SetCursor(cursorTexture, hotspot, cursorMode);
+        AudioManager.Instance.PlaySFX(audio_sound_on, 0.75f);
+        GameManager.Instance.CanPickUpCat = true;
+    }
+
+    public void RevertCusor()
+    {
+        Cursor.SetCursor(OGCursor, hotspot, cursorMode);
+
+        if (!has)
+        {
+            AudioManager.Instance.PlaySFX(audio_sound_off, 0.75f);
+            has = true;
+        }
+    }
+
+}
