@@ -4,8 +4,6 @@ using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
-using Cinemachine;
-using UnityEngine.Rendering.PostProcessing;
 using UnityEngine.Playables;
 using FMOD.Studio;
 /// <summary>
