@@ -34,6 +34,7 @@ namespace UnityEngine
         }
 
         public static Vector2 zero => new(0, 0);
+        public override string ToString() => FormattableString.Invariant($"({x:0.##}, {y:0.##})");
     }
 
     public struct Quaternion
