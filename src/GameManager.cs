@@ -158,9 +158,9 @@ public class GameManager : MonoBehaviour
     {
         int a = 0;
 
-        // The int overload of Range excludes the upper bound, so a is 0 to 3 and cases 4 and
-        // default are never reached.
-        a = Random.Range(0, 4);
+        // The int overload of Range excludes the upper bound, so a is 0 to 4 and default is never
+        // reached.
+        a = Random.Range(0, 5);
         AudioManager.Instance.PlaySFX(audio_kickoutPoof, 0.75f);
 
         switch(a)
@@ -189,8 +189,7 @@ public class GameManager : MonoBehaviour
         // progress reaches 100 only by whole steps, and completedGame keeps the ending music from
         // restarting on later kickouts.
         progress += inc;
-        // The Completion parameter gets the per-kickout step, not the running progress.
-        event_ambience.setParameterValue("Completion", inc);
+        event_ambience.setParameterValue("Completion", progress);
         if (!completedGame && progress >= 100)
         {
             completedGame = true;
@@ -252,11 +251,10 @@ public class GameManager : MonoBehaviour
 
     public void VolumeUp()
     {
-        // radioVolume takes the volume read before this step, so it trails the new volume by 0.1.
         // Nothing here caps the volume.
         event_trackMusic.getVolume(out float currentVol, out float final);
         event_trackMusic.setVolume(currentVol + 0.1f);
-        radioVolume = currentVol;
+        radioVolume = currentVol + 0.1f;
     }
 
     public bool returnWaterState()

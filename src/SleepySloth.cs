@@ -93,9 +93,7 @@ public class SleepySloth : MonoBehaviour
     {
         if (!onCooldown)
         {
-            // The int overload of Range excludes the upper bound, so only cases 0 and 1 run and
-            // audio_sound3 never plays.
-            switch (Random.Range(0, 2))
+            switch (Random.Range(0, 3))
             {
                 case 0:
                     AudioManager.Instance.PlaySFX(audio_sound1, 1f, 0f, 0, 1f);
