@@ -171,8 +171,9 @@ namespace UnityEngine
             }
         }
 
-        static IEnumerable<Behaviour> Live() =>
-            objects.ToArray().Where(o => o.activeSelf).SelectMany(o => o.GetComponents<Behaviour>());
+        /// <summary>The components of type T on the active objects of the scene.</summary>
+        internal static IEnumerable<T> Live<T>() =>
+            objects.ToArray().Where(o => o.activeSelf).SelectMany(o => o.GetComponents<T>());
 
         const float Slack = 0.001f;
 
@@ -188,7 +189,7 @@ namespace UnityEngine
                 Send(hit.collider.gameObject, "OnMouseDown");
             }
             Physics.Step(deltaTime);
-            foreach (var b in Live())
+            foreach (var b in Live<Behaviour>())
             {
                 if (!b.started && b.enabled && b != null)
                 {
@@ -196,7 +197,7 @@ namespace UnityEngine
                     Call(b, "Start");
                 }
             }
-            foreach (var b in Live())
+            foreach (var b in Live<Behaviour>())
             {
                 if (b.enabled && b != null) Call(b, "Update");
             }

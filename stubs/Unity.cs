@@ -134,7 +134,7 @@ namespace UnityEngine
     public class Camera : Behaviour
     {
         public static Camera main =>
-            Engine.objects.Where(o => o.activeSelf && o.tag == "MainCamera").Select(o => o.GetComponent<Camera>()).FirstOrDefault(c => c != null);
+            Engine.Live<Camera>().FirstOrDefault(c => c.gameObject.tag == "MainCamera");
 
         public Ray ScreenPointToRay(Vector3 pos) =>
             new Ray { origin = new Vector3(pos.x, transform.position.y, pos.y), direction = Vector3.down };
@@ -145,7 +145,7 @@ namespace UnityEngine
         internal static readonly HashSet<(BoxCollider, BoxCollider)> contacts = new();
 
         static BoxCollider[] Colliders() =>
-            Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<BoxCollider>()).Where(c => c.enabled).ToArray();
+            Engine.Live<BoxCollider>().Where(c => c.enabled).ToArray();
 
         /// <summary>Rays fall straight down from the camera: the nearest top face under the ray in the mask is hit.</summary>
         public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask)
@@ -174,7 +174,7 @@ namespace UnityEngine
         // Bodies move by their velocity; boxes that begin to touch both hear of it, and the movers stop.
         internal static void Step(float dt)
         {
-            foreach (var body in Engine.objects.Where(o => o.activeSelf).SelectMany(o => o.GetComponents<Rigidbody>()).ToArray())
+            foreach (var body in Engine.Live<Rigidbody>().ToArray())
             {
                 body.transform.position += body.velocity * dt;
             }
