@@ -33,10 +33,10 @@ public class TimelineController : MonoBehaviour
         timelineDirector.time = TransitionStartTime;
         
         timelineDirector.Play();
-        StartCoroutine(RuinTrumpsMasterPlan(TransitionDuration));
+        StartCoroutine(PauseAfter(TransitionDuration));
     }
 
-    IEnumerator RuinTrumpsMasterPlan(float time)
+    IEnumerator PauseAfter(float time)
     {
         yield return new WaitForSeconds(time);
 
