@@ -144,7 +144,7 @@ public class GameManager : MonoBehaviour
 
     private void Update()
     {
-        // Runs every frame, so RevertCusor is called each frame once CatNum reaches zero. Its
+        // Runs every frame, so RevertCursor is called each frame once CatNum reaches zero. Its
         // sound is guarded inside LaserMouse so it plays once.
         CATSALLDEAD();
         ShowCounter();
@@ -213,7 +213,7 @@ public class GameManager : MonoBehaviour
     {
         if (CatNum <= 0)
         {
-            LM.RevertCusor();
+            LM.RevertCursor();
         }
     }
 

@@ -2,7 +2,7 @@ using UnityEngine;
 using FMODUnity;
 
 /// <summary>
-/// Clicking the pointer swaps the cursor and lets cats be picked up. RevertCusor restores the
+/// Clicking the pointer swaps the cursor and lets cats be picked up. RevertCursor restores the
 /// normal cursor.
 /// </summary>
 public class LaserMouse : MonoBehaviour
@@ -15,9 +15,9 @@ public class LaserMouse : MonoBehaviour
     [EventRef] public string audio_sound_on = "";
     [EventRef] public string audio_sound_off = "";
     /// <summary>
-    /// Guards the off sound, because RevertCusor is called every frame once the cats are gone.
+    /// Guards the off sound, because RevertCursor is called every frame once the cats are gone.
     /// </summary>
-    private bool has = false;
+    private bool hasPlayedOffSound = false;
 
     private void Start()
     {
@@ -31,14 +31,14 @@ public class LaserMouse : MonoBehaviour
         GameManager.Instance.CanPickUpCat = true;
     }
 
-    public void RevertCusor()
+    public void RevertCursor()
     {
         Cursor.SetCursor(OGCursor, hotspot, cursorMode);
 
-        if (!has)
+        if (!hasPlayedOffSound)
         {
             AudioManager.Instance.PlaySFX(audio_sound_off, 0.75f);
-            has = true;
+            hasPlayedOffSound = true;
         }
     }
 
