@@ -140,7 +140,7 @@ public class SleepySloth : MonoBehaviour
         // collider and gravity.
         yield return new WaitForSeconds(4f);
         SlothBoi.transform.position = Teleport.position;
-        SlothBoi.GetComponent<SlothHolderOfCOllider>().TUrnONBB();
+        SlothBoi.GetComponent<SlothHolderOfCOllider>().TurnOnBB();
         SlothBoi.GetComponent<Rigidbody>().useGravity = true;
         GameManager.Instance.SlothCanPickUp = true;
     }

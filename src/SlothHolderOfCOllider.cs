@@ -4,11 +4,11 @@ public class SlothHolderOfCOllider : MonoBehaviour
 {
 
     /// <summary>
-    /// Stays as set in the scene until TUrnONBB enables it after the sloth stands up.
+    /// Stays as set in the scene until TurnOnBB enables it after the sloth stands up.
     /// </summary>
     public BoxCollider BB;
 
-    public void TUrnONBB()
+    public void TurnOnBB()
     {
         BB.enabled = true;
     }

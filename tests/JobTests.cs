@@ -287,7 +287,7 @@ public class JobTests
     public void SleepingSlothAtTheDoorCountsNothing()
     {
         Play();
-        Get<SlothHolderOfCOllider>("SlothBoi").TUrnONBB();
+        Get<SlothHolderOfCOllider>("SlothBoi").TurnOnBB();
         Get("SlothBoi").transform.position = Get("Door").transform.position;
         More("wait 0.1");
         Assert.NotNull(Get("SlothBoi"));
