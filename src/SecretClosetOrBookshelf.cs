@@ -63,9 +63,9 @@ public class SecretClosetOrBookshelf : MonoBehaviour
 
     void SpawnBunny()
     {
-        var boy=Instantiate(BunnyPrefab,BunnySpawn.position,Quaternion.identity);
+        var bunny=Instantiate(BunnyPrefab,BunnySpawn.position,Quaternion.identity);
         // Each bunny walks to a random point in MoveToPoints. The array must not be empty or the
         // index is out of range.
-        boy.GetComponent<NavMeshAgent>().SetDestination(MoveToPoints[Random.Range(0,MoveToPoints.Length)].position);
+        bunny.GetComponent<NavMeshAgent>().SetDestination(MoveToPoints[Random.Range(0,MoveToPoints.Length)].position);
     }
 }
