@@ -116,8 +116,7 @@ public class GameManager : MonoBehaviour
     private void RestartLevel()
     {
         // Reloading the active scene by name resets every puzzle and counter in the scene.
-        string f = SceneManager.GetActiveScene().name;
-        SceneManager.LoadScene(f);
+        SceneManager.LoadScene(SceneManager.GetActiveScene().name);
     }
 
     IEnumerator PlayMovie(float freq)
@@ -156,14 +155,12 @@ public class GameManager : MonoBehaviour
 
     public void KickPeopleOut()
     {
-        int a = 0;
-
-        // The int overload of Range excludes the upper bound, so a is 0 to 4 and default is never
-        // reached.
-        a = Random.Range(0, 5);
+        // The int overload of Range excludes the upper bound, so voice is 0 to 4 and default is
+        // never reached.
+        int voice = Random.Range(0, 5);
         AudioManager.Instance.PlaySFX(audio_kickoutPoof, 0.75f);
 
-        switch(a)
+        switch(voice)
         {
             case 0:
                 AudioManager.Instance.PlaySFX(audio_kickout1, 0.75f);
