@@ -12,8 +12,8 @@ using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
 
-/// <summary>Each job played through the example's room and commands, as a player would.</summary>
-public class JobTests
+/// <summary>Each puzzle played through the example's room and commands, as a player would.</summary>
+public class RoomTests
 {
     static readonly string[] WakeSloth = { "click Cover", "click Sloth", "wait 1.1", "click Sloth", "wait 1.1", "click Sloth" };
 
@@ -260,7 +260,7 @@ public class JobTests
         Assert.Equal(Get<RotateSelf>("Fan").RotationSpeed, Get("Fan").transform.eulerAngles.y - angle, 1);
     }
 
-    // The checks that the jobs rest on.
+    // The rules and error paths that these rest on.
 
     [Fact]
     public void AwakeLogsAnUnsetReference()
